@@ -65,7 +65,7 @@ namespace ScanKernel
     public class Remote
     {
         [DllImport("ScanKernel.dll", EntryPoint = "GetNameOfRemoteModule")]
-        public static extern byte GetNameOfRemoteModule(byte iCOM, byte iSlave, sbyte cName);
+        public static extern byte GetNameOfRemoteModule(byte iCOM, byte iSlave, sbyte[] cName);
         /// <summary>
         /// Remote calls address a module by serial port number and slave number instead of by slot.
         /// </summary>

@@ -77,7 +77,7 @@ namespace Quicker
         public static extern byte UserSetReg_Str(UInt16 iUserAddress, char[] cSetStr);
 
         [DllImport("Quicker.dll", CallingConvention=CallingConvention.StdCall, EntryPoint = "UserGetReg_Str")]
-        public static extern byte UserGetReg_Str(UInt16 iUserAddress, char[] cGetStr);
+        public static extern byte UserGetReg_Str(UInt16 iUserAddress, [In, Out] char[] cGetStr);
 
         /// <summary>
         /// Kept private; the typed wrappers and imports below are the public way to reach shared
@@ -105,16 +105,14 @@ namespace Quicker
         public static byte UserGetReg_Short(UInt16 iUserAddress, out Int32 iStatus)
         {
             Int64 s64;
-            // The status byte from the native call is dropped, so this wrapper returns 0 whatever
-            // the library reports. The data type argument 0 is the one this wrapper reads the
-            // short register with.
-            UserGetReg(iUserAddress, out s64, 0);
+            // The data type argument 0 is the one this wrapper reads the short register with.
+            byte status = UserGetReg(iUserAddress, out s64, 0);
             // The value is taken as an unsigned 16-bit register and sign-extended by hand: 0xFFFF
             // becomes -1, 0x8000 becomes -32768, and 0x7FFF stays 32767. Values above 0xFFFF would
             // still come out out of the short range.
             if (s64 > 0x7FFF) s64 -= 0x10000;
             iStatus = (int)s64;
-            return 0;
+            return status;
         }
         [DllImport("Quicker.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "UserSetReg_Long")]
         public static extern byte UserSetReg_Long(UInt16 iUserAddress, out Int32 iStatus);
