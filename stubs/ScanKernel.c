@@ -167,7 +167,7 @@ byte SetRemoteMultiDO(byte iCOM, byte iSlave, byte *iSend) { return set_multi_d(
 byte SetRemoteMultiAO(byte iCOM, byte iSlave, float *iSend) { return set_multi_a(slave(iCOM, iSlave), iSend); }
 byte GetRemoteCountVal(byte iCOM, byte iSlave, byte iChannel, short *iRecv) { return count(slave(iCOM, iSlave), iChannel, iRecv); }
 
-byte MBSetToCoil(byte iMBAddress, byte iStatus, byte iAttr) { if (!running) return 1; mb_coil[iMBAddress] = iStatus; return 0; }
+byte MBSetToCoil(ushort iMBAddress, byte iStatus, byte iAttr) { if (!running) return 1; mb_coil[iMBAddress] = iStatus; return 0; }
 byte MBGetFromCoil(ushort iMBAddress, byte *iStatus, byte iAttr) { if (!running) return 1; *iStatus = mb_coil[iMBAddress]; return 0; }
 byte MBSetToReg(ushort iMBAddress, short iStatus, byte iAttr) { if (!running) return 1; mb_reg[iMBAddress] = iStatus; return 0; }
 byte MBGetFromReg(ushort iMBAddress, short *iStatus, byte iAttr) { if (!running) return 1; *iStatus = mb_reg[iMBAddress]; return 0; }

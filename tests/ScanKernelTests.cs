@@ -101,6 +101,9 @@ public class ScanKernelTests
         Ok(Modbus.MBGetFromReg(60000, out short reg, 0));
         Ok(UserShare.UserGetReg(60000, out short userReg));
         Assert.Equal((1, 0, -1234, 4321), (coil, userCoil, reg, userReg));
+        Ok(Modbus.MBSetToCoil(300, 1, 0));
+        Ok(Modbus.MBGetFromCoil(300, out byte highCoil, 0));
+        Assert.Equal(1, highCoil);
     }
 
     [Fact]

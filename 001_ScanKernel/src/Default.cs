@@ -101,7 +101,7 @@ namespace ScanKernel
     public class Modbus
     {
         [DllImport("ScanKernel.dll", EntryPoint = "MBSetToCoil")]
-        public static extern byte MBSetToCoil(byte iMBAddress, byte iStatus, byte iAttr);
+        public static extern byte MBSetToCoil(UInt16 iMBAddress, byte iStatus, byte iAttr);
         [DllImport("ScanKernel.dll", EntryPoint = "MBGetFromCoil")]
         public static extern byte MBGetFromCoil(UInt16 iMBAddress, out byte iStatus, byte iAttr);
         [DllImport("ScanKernel.dll", EntryPoint = "MBSetToReg")]
